@@ -1,8 +1,6 @@
 using System;
-using System.Windows.Forms;
 using System.Collections;
 
-using WA = JaldaTra;
 using MAPI;
 
 namespace JaldaTra

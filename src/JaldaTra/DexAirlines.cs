@@ -69,7 +69,7 @@ namespace JaldaTra
 					sr.Close();
 				} else {
 					WebClient wc = new WebClient();
-					StreamReader sr = new StreamReader(wc.OpenRead("http://www.flytecomm.com/cgi-bin/trackflight"));
+					StreamReader sr = new StreamReader(wc.OpenRead(MobileCfg.FlightSite));
 					string line = "";
 					bool start = false;
 					while((line = sr.ReadLine()) != null)

@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
-using System.Windows.Forms;
 
-using WA = JaldaTra;
 using MAPI;
 
 namespace JaldaTra

@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
-using System.Windows.Forms;
 
-using WA = JaldaTra;
 using MAPI;
 
 namespace JaldaTra

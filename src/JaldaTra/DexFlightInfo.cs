@@ -50,7 +50,7 @@ namespace JaldaTra
 				nvc.Add("action", "select_detail");
 				nvc.Add("select_detail", "");
 				wc.QueryString = nvc;
-				StreamReader sr = new StreamReader(wc.OpenRead("http://www.flytecomm.com/cgi-bin/trackflight"));
+				StreamReader sr = new StreamReader(wc.OpenRead(MobileCfg.FlightSite));
 				string line = "";
 				while((line = sr.ReadLine()) != null)
 				{

@@ -43,6 +43,8 @@ namespace JaldaTra
 		// save/recover automatically.
 		public static string NotifyFolder = "Inbox";
 		public static string NotifyAt = "20";
+		// The flight-status site that DexAirlines and DexFlightInfo read.
+		public static string FlightSite = "http://www.flytecomm.com/cgi-bin/trackflight";
 	}
 
 	public class CfgManager {

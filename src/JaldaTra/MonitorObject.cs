@@ -1,0 +1,8 @@
+namespace JaldaTra
+{
+	// Something that the agent checks once a minute.
+	public abstract class MonitorObject
+	{
+		public abstract void RunMonitor();
+	}
+}
