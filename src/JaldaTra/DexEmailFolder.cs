@@ -121,6 +121,7 @@ namespace JaldaTra
 			if (cmd == SENDRECEIVE)
 			{
 				DexEmail.InvokeSendReceive();
+				RefreshContent();
 				return this;
 			}
 			else if (cmd == NEWMESSAGE)
