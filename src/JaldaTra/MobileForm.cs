@@ -13,7 +13,7 @@ namespace JaldaTra
 	public class MobileForm : Form
 	{
 		private static MobileForm form = null;
-		private static ListBox lstLog = new ListBox();
+		public static ListBox lstLog = new ListBox();
 		public DexService service = null;
 		public ArrayList monitors = new ArrayList();
 		private CreatedForm created = new CreatedForm();

@@ -241,7 +241,7 @@ namespace Servers
 			foreach (string line in File.ReadAllLines(flights))
 			{
 				string[] f = line.Split('|');
-				if (f.Length < 13)
+				if (f.Length < 13 || line.StartsWith("#"))
 					continue;
 				if (airline == null && listed[f[0]] == null)
 					sb.Append("           <option VALUE=\"" + f[0] + "\">" + f[2] + "</option>\n");
