@@ -54,7 +54,7 @@ namespace JaldaTra
 		private Control AddControl(Control c, string text, int x, int y, int width)
 		{
 			c.Text = text;
-			c.SetBounds(x, y, width, 20);
+			c.SetBounds(x, y, width, 0, BoundsSpecified.Location | BoundsSpecified.Width);
 			Controls.Add(c);
 			return c;
 		}
