@@ -81,5 +81,16 @@ namespace Tests
 			Tap(DexBase.REFRESH);
 			Shown("4.(n)Dan arrived");
 		}
+	
+		[Fact]
+		public void AFailureGoesBackAsAnErrorAndThePageStays()
+		{
+			Tap("E-MAIL");
+			System.IO.Directory.Delete(System.IO.Path.Combine(store, "Inbox"), true);
+			WA.DexRequest request = new WA.DexRequest();
+			request.command = "INBOX";
+			Assert.Contains("Inbox", agent.Answer(request).errorMessage);
+			Assert.Equal(page.name, Tap("").name);
+		}
 	}
 }

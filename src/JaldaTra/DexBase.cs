@@ -45,12 +45,10 @@ namespace JaldaTra
 		}
 		public virtual DexBase ProcessTopCommand(string cmd, WA.DexRequest dreq)
 		{
-			CheckCommand(cmd);
 			return this;
 		}
 		public virtual DexBase ProcessBotCommand(string cmd, WA.DexRequest dreq)
 		{
-			CheckCommand(cmd);
 			return this;
 		}
 		public virtual DexBase ProcessActiveItem(string cmd, WA.DexRequest dreq)
