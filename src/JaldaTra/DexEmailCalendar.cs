@@ -27,8 +27,9 @@ namespace JaldaTra
 			AppointmentItem a = m as AppointmentItem;
 			if (a == null || ((DateTime)a.StartTime).Date != calDate.Date)
 				return null;
-			String key = ((DateTime)a.StartTime).ToString("HH:mm") + "-" + ((DateTime)a.EndTime).ToString("HH:mm") + " " + m.Subject;
-			apps.Add("Start: " + ((DateTime)a.StartTime).ToString("HH:mm:ss") + " " + key);
+			DateTime start = (DateTime)a.StartTime;
+			String key = start.ToString("HH:mm") + "-" + ((DateTime)a.EndTime).ToString("HH:mm") + " " + m.Subject;
+			apps.Add("Start: " + start.ToString("HH:mm:ss") + " " + key);
 			return key;
 		}
 		protected override void BuildItems()
