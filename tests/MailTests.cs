@@ -71,6 +71,7 @@ namespace Tests
 			Assert.Equal(new object[] {"BACK", "ACCEPT", "DECLINE", "ACCEPT TENTATIVE", "DELETE"}, page.commands);
 			Assert.Equal("Meeting Request Declined", Tap(DexEmailMessage.DECLINE).name);
 			Assert.Contains("Response: Declined", File.ReadAllText(request));
+			Assert.Contains("To: Carol White <carol@example.com>; \nSubject: Declined: Design review\n", Mails("Sent Items").Single());
 			Assert.Single(Mails("Calendar"));
 			Tap("BACK");
 			Tap(Shown("3."));
@@ -130,6 +131,8 @@ namespace Tests
 			Assert.Equal(new object[] {"dan@example.com", "erin@example.com"}, page.activeItems);
 			Tap("erin@example.com");
 			Assert.Equal(new object[] {"dan@example.com"}, page.activeItems);
+			Assert.Equal(new object[] {"dan@example.com", "erin@example.com"}, Post("erin@example.com").activeItems);
+			Tap("erin@example.com");
 			Tap(DexEmailRecipients.ADDFROMADDRESSBOOK);
 			Assert.Equal(new object[] {"BACK", DexFolder.FIND}, page.commands);
 			Assert.Equal("Alice Smith alice@example.com", page.activeItems[0]);

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -40,7 +41,9 @@ namespace Tests
 				Click("Save");
 				MobileCfg.MobileAddress = "";
 				MobileCfg.NotifyApps = false;
+				File.WriteAllText(cfg, File.ReadAllText(cfg).Replace("NotifyFolder=\"Inbox\"", ""));
 				form = new MobileForm();
+				Assert.Equal("Inbox", MobileCfg.NotifyFolder);
 				Assert.Equal("phone@example.com", MobileCfg.MobileAddress);
 				Assert.True(MobileCfg.NotifyApps);
 				Assert.True(((CheckBox)form.Controls["NotifyApps"]).Checked);
@@ -87,6 +90,8 @@ namespace Tests
 		[Fact]
 		public void AnAppointmentIsMailedNotifyAtMinutesBeforeItStartsOnce()
 		{
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("en-GB");		// day first
 			File.Delete(Path.Combine(store, "Calendar", "1.msg"));
 			NewMail("Calendar", "soon", "Subject: Soon|Type: IPM.Appointment|Start: " + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "|End: 23:59");
 			MobileCfg.NotifyApps = true;
@@ -100,6 +105,7 @@ namespace Tests
 			string mail = Mails("Sent Items").Single();
 			Assert.Contains("Subject: appointment reminder\n", mail);
 			Assert.EndsWith(" Soon", mail);
+			CultureInfo.CurrentCulture = culture;
 		}
 	}
 }

@@ -32,7 +32,7 @@ namespace JaldaTra
 				if (processed[a] == null)
 				{
 					String t = a.Substring(7,8);
-					DateTime dt = DateTime.Parse(DateTime.Now.ToString("MM/dd/yyyy")+" "+t);
+					DateTime dt = DateTime.Parse(DateTime.Now.ToString("yyyy-MM-dd")+" "+t);
 					int n = 20;		// in minutes
 					try
 					{

@@ -54,6 +54,7 @@ namespace JaldaTra
 
 		public static void InitAirlines()
 		{
+			StreamReader sr = null;
 			try
 			{
 				airlines.Clear();
@@ -61,7 +62,7 @@ namespace JaldaTra
 				if(fi.Exists)
 				{
 					string line = null;
-					StreamReader sr = fi.OpenText();
+					sr = fi.OpenText();
 					while((line = sr.ReadLine()) != null)
 					{
 						airlines.Add(line);
@@ -69,12 +70,12 @@ namespace JaldaTra
 					sr.Close();
 				} else {
 					WebClient wc = new WebClient();
-					StreamReader sr = new StreamReader(wc.OpenRead(MobileCfg.FlightSite));
+					sr = new StreamReader(wc.OpenRead(MobileCfg.FlightSite));
 					string line = "";
 					bool start = false;
 					while((line = sr.ReadLine()) != null)
 					{
-						if(start && line[25] == '"' && line[26] != '"')
+						if(start && line.Length > 26 && line[25] == '"' && line[26] != '"')
 						{
 							string alcode = line.Substring(26, 3);
 							alcode += "-" + DexFlights.ProcessLine(line, 31);
@@ -97,6 +98,7 @@ namespace JaldaTra
 				}
 			} catch (Exception e) {
 				MobileForm.Log(e.ToString());
+				if(sr != null) sr.Close();
 			}
 		}
 	}

@@ -42,7 +42,15 @@ namespace JaldaTra
 			foreach (String key in messages.Keys)
 			{
 				Message m = (Message)messages[key];
-				String s = m.Subject+","+((AddressEntry)m.Sender).Name+m.Text;
+				String s = m.Subject+",";
+				try
+				{
+					s = s+((AddressEntry)m.Sender).Name;
+				}
+				catch(Exception)
+				{
+				}
+				s = s+m.Text;
 				if (s.ToUpper().IndexOf(dfd.criteria.ToUpper()) >= 0)
 					result.Add(key);
 			}

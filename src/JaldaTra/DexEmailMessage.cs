@@ -78,7 +78,7 @@ namespace JaldaTra
 			else if (cmd == DexEmailMessage.ACCEPT)
 			{
 				MeetingItem m = (MeetingItem) message;
-				m.Respond(3);
+				((Message)m.Respond(3)).Send(Win32.MV,Win32.MV,Win32.MV);
 				m.Update(Win32.MV,Win32.MV);
 				folder.folder.Update(Win32.MV,Win32.MV);
 				folder.RefreshContent();
@@ -87,7 +87,7 @@ namespace JaldaTra
 			else if (cmd == DexEmailMessage.DECLINE)
 			{
 				MeetingItem m = (MeetingItem) message;
-				m.Respond(4);
+				((Message)m.Respond(4)).Send(Win32.MV,Win32.MV,Win32.MV);
 				m.Update(Win32.MV,Win32.MV);
 				folder.folder.Update(Win32.MV,Win32.MV);
 				folder.RefreshContent();
@@ -96,7 +96,7 @@ namespace JaldaTra
 			else if (cmd == DexEmailMessage.TENTATIVE)
 			{
 				MeetingItem m = (MeetingItem) message;
-				m.Respond(2);
+				((Message)m.Respond(2)).Send(Win32.MV,Win32.MV,Win32.MV);
 				m.Update(Win32.MV,Win32.MV);
 				folder.folder.Update(Win32.MV,Win32.MV);
 				folder.RefreshContent();

@@ -32,9 +32,9 @@ namespace JaldaTra
 		public override DexBase ProcessPosCommand(string cmd, WA.DexRequest dreq)
 		{
 			String[] addresses = cmd.Split(';');
-			try
+			for (int i = 0; i < addresses.Length; i++)
 			{
-				for (int i = 0; i < addresses.Length; i++)
+				try
 				{
 					if (recipients[addresses[i]] == null)
 					{
@@ -42,9 +42,9 @@ namespace JaldaTra
 							"SMTP:"+addresses[i],Win32.MV,Win32.MV);
 					}
 				}
-			}
-			catch(Exception)
-			{
+				catch(Exception)
+				{
+				}
 			}
 			message.Update(Win32.MV,Win32.MV);
 			return this;
@@ -53,6 +53,7 @@ namespace JaldaTra
 		{
 			Recipient r = (Recipient)recipients[cmd];
 			r.Delete();
+			recipients.Remove(cmd);
 			message.Update(Win32.MV,Win32.MV);
 			return this;
 		}

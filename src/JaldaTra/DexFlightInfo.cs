@@ -41,6 +41,7 @@ namespace JaldaTra
 		public string GetFlightInfo()
 		{
 			string ret = "";
+			StreamReader sr = null;
 			try
 			{
 				WebClient wc = new WebClient();
@@ -50,7 +51,7 @@ namespace JaldaTra
 				nvc.Add("action", "select_detail");
 				nvc.Add("select_detail", "");
 				wc.QueryString = nvc;
-				StreamReader sr = new StreamReader(wc.OpenRead(MobileCfg.FlightSite));
+				sr = new StreamReader(wc.OpenRead(MobileCfg.FlightSite));
 				string line = "";
 				while((line = sr.ReadLine()) != null)
 				{
@@ -84,6 +85,7 @@ namespace JaldaTra
 				sr.Close();
 			} catch (Exception e) {
 				MobileForm.Log(e.Message);
+				if(sr != null) sr.Close();
 			}
 			if(ret == "")
 			{

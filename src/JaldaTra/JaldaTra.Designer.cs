@@ -96,6 +96,8 @@ namespace JaldaTra
 			doc.Load(Application.ExecutablePath+".cfg");
 			// Loop through all of our fields and load up their stored values
 			foreach (FieldInfo fi in cfgFields) {
+				if (!doc.DocumentElement.HasAttribute(fi.Name))
+					continue;
 				string strVal=doc.DocumentElement.GetAttribute(fi.Name);
 				if (strVal=="True" || strVal == "False") {
 					// A special check for booleans since they have to be turned into actual

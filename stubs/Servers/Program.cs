@@ -254,7 +254,7 @@ namespace Servers
 				}
 			}
 			if (airline == null)
-				sb.Append(new string(' ', 26) + "</select></font></td>\n");
+				sb.Append("</select></font></td>\n");
 			byte[] page = Encoding.UTF8.GetBytes(sb + "</body></html>\n");
 			c.Response.ContentType = "text/html";
 			c.Response.OutputStream.Write(page, 0, page.Length);
