@@ -42,7 +42,7 @@ namespace JaldaTra
 		{
 			if (cmd.StartsWith(DexEmailMessage.ATTACHMENTS))
 			{
-				return new DexEmailSaveAttachments(this,(Message)this.message);
+				return new DexEmailSaveAttachments(this,this.message);
 			}
 			return this;
 		}

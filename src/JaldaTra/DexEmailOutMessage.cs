@@ -29,11 +29,11 @@ namespace JaldaTra
 		{
 			if (cmd.StartsWith(DexEmailOutMessage.SUBJECT))
 			{
-				return new DexEmailSubject(this,(Message)this.message);
+				return new DexEmailSubject(this,this.message);
 			}
 			if (cmd.StartsWith(DexEmailOutMessage.TO))
 			{
-				return new DexEmailRecipients(this,(Message)this.message);
+				return new DexEmailRecipients(this,this.message);
 			}
 			return this;
 		}
