@@ -14,7 +14,7 @@ namespace JaldaTra
 		{
 			this.folder = folder;
 
-			ScanFolder(false);		// gather initial undread messages only
+			ScanFolder(false);		// gather initial unread messages only
 		}
 		public void ScanFolder(bool notify)
 		{
@@ -22,10 +22,8 @@ namespace JaldaTra
 			Message m = (Message)msgs.GetFirst(Win32.MV);
 			if (m != null)
 			{
-				int i = 0;
 				do
 				{
-					i = i + 1;
 					if ((bool)m.Unread)
 					{
 						String key = (String)m.ID;
