@@ -8,23 +8,23 @@ namespace JaldaTra
 	/// </summary>
 	public class DexEnterFlight : DexBase
 	{
-		string alineCode = null;
+		string airlineCode = null;
 
-		public DexEnterFlight(DexBase parent, string alineCode)
+		public DexEnterFlight(DexBase parent, string airlineCode)
 		{
 			this.parent = parent;
-			this.alineCode = alineCode;
+			this.airlineCode = airlineCode;
 		}
 
 		public override DexBase ProcessPosCommand(string cmd, DexRequest dreq)
 		{
-			return new DexFlightInfo(parent, alineCode, cmd);
+			return new DexFlightInfo(parent, airlineCode, cmd);
 		}
 
 		public override DexObject GetDexObject()
 		{
 			DexObject dex = new DexObject();
-			dex.name = "Enter " + alineCode + " Flight Number";
+			dex.name = "Enter " + airlineCode + " Flight Number";
 			ArrayList commands = GetTopCommands();
 			dex.commands = commands.ToArray();
 			dex.textEdit = "";
