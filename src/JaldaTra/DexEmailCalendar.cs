@@ -25,9 +25,11 @@ namespace JaldaTra
 		protected override String BuildMessageKey(Message m, int k)
 		{
 			AppointmentItem a = m as AppointmentItem;
-			if (a == null || ((DateTime)a.StartTime).Date != calDate.Date)
+			if (a == null)
 				return null;
 			DateTime start = (DateTime)a.StartTime;
+			if (start.Date != calDate.Date)
+				return null;
 			String key = start.ToString("HH:mm") + "-" + ((DateTime)a.EndTime).ToString("HH:mm") + " " + m.Subject;
 			apps.Add("Start: " + start.ToString("HH:mm:ss") + " " + key);
 			return key;
